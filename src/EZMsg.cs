@@ -152,6 +152,13 @@ namespace EZProtocol
             LAST_STATUS
         };
 
+        // What a device reports in F_STATUS while its boot loader or its application runs.
+        public enum TDeviceStatus : UInt32
+        {
+            RUNNING_BOOT_DEVICE_STATUS = (UInt32)EDeviceStatus.IN_BOOT_OK_STATUS,
+            RUNNING_APP_DEVICE_STATUS = (UInt32)EDeviceStatus.PROBE_OK_STATUS,
+        };
+
         public enum EResetReason : short
         {
             RESET_REASON_POR = 1,       // Power on 

@@ -561,9 +561,9 @@ namespace EZProtocol
                             return;
                         }
                     }
-                    // A device reporting RUNNING_APP goes straight to page writes; any other
+                    // A device reporting RUNNING_BOOT goes straight to page writes; any other
                     // status is sent go-to-boot first.
-                    if (_parent._rxMsg.DeviceStatus == (UInt32)EZMsg.TDeviceStatus.RUNNING_APP_DEVICE_STATUS)
+                    if (_parent._rxMsg.DeviceStatus == (UInt32)EZMsg.TDeviceStatus.RUNNING_BOOT_DEVICE_STATUS)
                     {
                         SetStatus(EDownloadState.PROGRAMMING_DL_STATE);
                         // Logging on the parent is off while pages are written and is turned back

@@ -9,6 +9,24 @@ namespace EZProtocol
     public partial class MainForm : Form
     {
         /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
         /// Designer-built layout; edits here are overwritten when the form is regenerated.
         /// </summary>
         private void InitializeComponent()
@@ -1681,5 +1699,127 @@ namespace EZProtocol
             ResumeLayout(false);
             PerformLayout();
         }
+
+        private RichTextBox SerialLogTB;
+        private Label label2;
+        private TextBox ProbeTopMarkTB;
+        private MenuStrip menuStrip1;
+        private ToolStripMenuItem selectPortToolStripMenuItem;
+        private ToolStripMenuItem commandToolStripMenuItem;
+        private ToolStripMenuItem clearLogToolStripMenuItem;
+        private ToolStripMenuItem logToFIleToolStripMenuItem;
+        private ToolStripMenuItem closeLogFileToolStripMenuItem;
+        private ToolStripMenuItem exitToolStripMenuItem1;
+        private ToolStripMenuItem firmwareToolStripMenuItem;
+        private ToolStripMenuItem upgradeFirmwareToolStripMenuItem;
+        private ToolStripMenuItem commsToolStripMenuItem;
+        private ToolStripMenuItem showRawDataToolStripMenuItem;
+        private ToolStripMenuItem showHexDataToolStripMenuItem;
+        private ToolStripMenuItem repeatLastPollToolStripMenuItem;
+        private ToolStripMenuItem commsEchoToolStripMenuItem;
+        private ToolStripMenuItem generateCSVToolStripMenuItem;
+        private System.Windows.Forms.Timer RepeatTimer;
+        private Label label11;
+        private TextBox ProbeBottomMarkTB;
+        private Button SetTopMarkBN;
+        private Button GetMArksBN;
+        private Button SetBottomMarkBN;
+        private TabControl probeTabs;
+        private TabPage tabInit;
+        private Label WaterLevelLB;
+        private TextBox WaterLevelTB2;
+        private Label ProductLevelLB;
+        private TextBox ProductLevelTB2;
+        private TextBox ProbeTopMarkTB2;
+        private Label TopMarkLB;
+        private TextBox ProbeBottomMarkTB2;
+        private Label BottomMarkLB;
+        private Button AutoTuneDnBN3;
+        private Button AutoTuneDnBN2;
+        private Button SetBottomWaterMarkBN2;
+        private Button SetTopMarkBN2;
+        private Label ProbeLengthLB;
+        private TextBox ProbeLengthTB2;
+        private Button SetConfigBN2;
+        private Button ValidateBN;
+        private Button GetVersionSensorWithAddrPollBN;
+        private Button GetVersionProbeWithAddrPollBN;
+        private Label DeviceTypeLB;
+        private ComboBox DeviceTypeCB;
+        private Button InitStatusPollBN;
+        private Label SerialNoLB;
+        private Button InitDeviceBN;
+        private TextBox SerialNumberTB;
+        private ComboBox DeviceSubTypeCB;
+        private TabPage tabStatus;
+        private Label label26;
+        private TextBox DeviceStatusTB;
+        private Label label10;
+        private TextBox WaterLevelTB;
+        private Label label9;
+        private TextBox ProcessorTempTB;
+        private Label label8;
+        private TextBox ProbeTempTB;
+        private Label label7;
+        private TextBox ProductLevelTB;
+        private Button StatusPollBN;
+        private TabPage tabCalibration;
+        private Label label19;
+        private Label label18;
+        private TextBox WaterTimerTB;
+        private TextBox ProductTimerTB;
+        private Button SetBottomWaterMarkBN;
+        private TabPage tabConfigPage;
+        private ComboBox DeviceTypesCB;
+        private TextBox WaterOffsetTB;
+        private Label label29;
+        private TextBox ProductOffsetTB;
+        private Label label28;
+        private ComboBox ProductionStateCB;
+        private Button VersionPollBN;
+        private Label label25;
+        private TextBox ProtocolVersionTB;
+        private Label label24;
+        private TextBox FWVersionTB;
+        private Label label27;
+        private Label label6;
+        private Label label5;
+        private Label label4;
+        private TextBox ProbeLengthTB;
+        private Label label3;
+        private TextBox TankCapacityTB;
+        private ComboBox UnitsCB;
+        private ComboBox TankTypeCB;
+        private Button SetConfigBN;
+        private Button GetConfigBN;
+        private Label label1;
+        private TextBox AddressTB;
+        private TabPage tabPWM;
+        private ComboBox DACRangesCB;
+        private Button AutoTuneDnBN;
+        private Label label12;
+        private NumericUpDown DACSlopeUpDn;
+        private Label label30;
+        private TextBox PulseVelicityTB;
+        private Label label23;
+        private TextBox PulserVoltageTB;
+        private Label label22;
+        private TextBox InputVoltageTB;
+        private Label label21;
+        private TextBox WaterWidthTB;
+        private Label label20;
+        private TextBox ProductWidthTB;
+        private Label label17;
+        private NumericUpDown WidthUsUpDown;
+        private Label label16;
+        private NumericUpDown DutyUpDown;
+        private Label label15;
+        private NumericUpDown PeriodUpDown;
+        private Label label13;
+        private NumericUpDown ChargeMSUpDown;
+        private Button SetDACRefBN;
+        private Button DACRefPollBN;
+        private Label label14;
+        private NumericUpDown RefDACUpDown;
     }
 }

@@ -4,6 +4,62 @@ namespace EZProtocol
 {
     public partial class MainForm : Form
     {
+        // Serial port and messages
+        private System.IO.Ports.SerialPort _serialPort;
+        public EZMsg _rxMsg;
+        private EZMsg _txMsg;
+        // Echo handling: the bus echoes every byte sent, and the echo is skipped when _echoOn.
+        private bool _echoOn = true;
+        private int _echoBlockChars;
+        private DateTime _echoTime;
+        private DateTime _rxTime;
+        private bool _inProgress;
+        private Firmware _firmware;
+        private System.IO.StreamWriter _logFile;
+        // The main log takes nothing while LoggingOn is off (the firmware download turns it off).
+        public bool LoggingOn = true;
+        // CSV rows since the last header.
+        private int LinesInBlock;
+
+        // Probe validation
+        private bool ValidateProbe;
+        private const string OkStr = "\tOK\n";
+        private const string FailedStr = "\tFAILED\n";
+        private const string AllPassedStr = "\nAll values passed\n";
+        private const string ApprovedStr = "Approved";
+        private const string RejectedStr = "Rejected";
+        // Probe models the validation accepts: length, top mark and bottom mark in 0.1 mm.
+        private static readonly UInt32[,] ProbeModels = { { 25400, 25000, 3000 }, { 22500, 21000, 3000 }, { 19100, 18000, 3000 } };
+
+        // Auto adjust DAC: one member per item of DACRangesCB, in its order.
+        public enum TDACCalibType
+        {
+            LOWER_RANGE_DAC_CALIBTYPE,
+            FULL_RANGE_DAC_CALIBTYPE,
+            UPPER_RANGE_DAC_CALIBTYPE,
+            WATER_CALIBRATE_DAC_CALIBTYPE,
+            WATER_FULL_RANGE_DAC_CALIBTYPE,
+            WATER_UPPER_RANGE_DAC_CALIBTYPE,
+        };
+        private TDACCalibType DACCalibType;
+        private bool AutoDACRef;
+        private bool AutoDACRefEnd;
+        private UInt32 AutoDACPollCount;
+        private UInt32 GoodDACPollCount;
+        // DAC polls of each step; the first one is not judged.
+        private const UInt32 DACPollsPerStep = 3;
+        // First and last good DAC of the run, 0 while no step was good.
+        private decimal _goodDACHigh;
+        private decimal _goodDACLow;
+
+        public MainForm()
+        {
+            InitializeComponent();
+            _serialPort = new System.IO.Ports.SerialPort();
+            _rxMsg = new EZMsg();
+            _txMsg = new EZMsg();
+        }
+
         /// <summary>
         /// Event handler for received serial data.  Reads the available data and adds it to the receive buffer.
         /// Once a full message is available, it processes the message and resets the receive buffer.
@@ -866,6 +922,658 @@ namespace EZProtocol
                 _rxMsg.ClearMsg();
                 _inProgress = false;
             }
+        }
+
+        //
+        // Form, menus and log
+        //
+        private void Form1_Load(object sender, EventArgs e)
+        {
+            foreach (string portName in System.IO.Ports.SerialPort.GetPortNames())
+            {
+                ToolStripMenuItem item = new ToolStripMenuItem(portName);
+                item.Click += SelectPort_Click;
+                selectPortToolStripMenuItem.DropDownItems.Add(item);
+            }
+        }
+
+        private void SelectPort_Click(object sender, EventArgs e)
+        {
+            ToolStripMenuItem item = (ToolStripMenuItem)sender;
+            ClosePort();
+            try
+            {
+                _serialPort = new System.IO.Ports.SerialPort(item.Text, 9600, System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One);
+                _serialPort.DataReceived += SerialRxHandler;
+                _serialPort.Open();
+                item.Checked = true;
+                AppendTextBox(item.Text + " opened\n");
+                if (Type.GetType("Mono.Runtime") != null)
+                {   // Mono's SerialPort never raises DataReceived, so a thread hands on the bytes.
+                    System.Threading.Thread reader = new System.Threading.Thread(SerialReadLoop);
+                    reader.IsBackground = true;
+                    reader.Start(_serialPort);
+                }
+            }
+            catch (Exception ex)
+            {
+                AppendTextBox(item.Text + " open failed: " + ex.Message + "\n");
+            }
+        }
+
+        private void SerialReadLoop(object port)
+        {
+            System.IO.Ports.SerialPort sp = (System.IO.Ports.SerialPort)port;
+            try
+            {
+                while (sp.IsOpen)
+                {
+                    if (sp.BytesToRead > 0)
+                        SerialRxHandler(sp, null);
+                    else
+                        System.Threading.Thread.Sleep(10);
+                }
+            }
+            catch (Exception)
+            {   // The port or the form was closed under the reader, which ends with it.
+            }
+        }
+
+        private void ClosePort()
+        {
+            foreach (ToolStripMenuItem item in selectPortToolStripMenuItem.DropDownItems)
+            {
+                item.Checked = false;
+            }
+            if (_serialPort.IsOpen)
+            {
+                _serialPort.Close();
+            }
+        }
+
+        private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            RepeatTimer.Stop();
+            ClosePort();
+            closeLogFileToolStripMenuItem_Click(sender, e);
+        }
+
+        private void MainForm_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            MessageBox.Show(Application.ProductName + " " + Application.ProductVersion, "About");
+        }
+
+        private void clearLogToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            SerialLogTB.Clear();
+        }
+
+        private void logToFIleToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            using (SaveFileDialog dialog = new SaveFileDialog())
+            {
+                dialog.Filter = "Log files (*.txt)|*.txt|All files (*.*)|*.*";
+                if (dialog.ShowDialog() == DialogResult.OK)
+                {
+                    closeLogFileToolStripMenuItem_Click(sender, e);
+                    _logFile = new System.IO.StreamWriter(dialog.FileName);
+                    _logFile.AutoFlush = true;
+                }
+            }
+        }
+
+        private void closeLogFileToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (_logFile != null)
+            {
+                _logFile.Close();
+                _logFile = null;
+            }
+        }
+
+        private void exitToolStripMenuItem1_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        private void upgradeFirmwareToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            using (_firmware = new Firmware(this))
+            {
+                _firmware.ShowDialog(this);
+            }
+            _firmware = null;
+        }
+
+        private void showRawDataToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            showRawDataToolStripMenuItem.Checked = !showRawDataToolStripMenuItem.Checked;
+        }
+
+        private void showHexDataToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            showHexDataToolStripMenuItem.Checked = !showHexDataToolStripMenuItem.Checked;
+        }
+
+        private void commsEchoToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            commsEchoToolStripMenuItem.Checked = !commsEchoToolStripMenuItem.Checked;
+            _echoOn = commsEchoToolStripMenuItem.Checked;
+        }
+
+        private void generateCSVToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            generateCSVToolStripMenuItem.Checked = !generateCSVToolStripMenuItem.Checked;
+            if (generateCSVToolStripMenuItem.Checked)
+            {   // The first row gets its header.
+                LinesInBlock = 20;
+            }
+        }
+
+        private void repeatLastPollToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            repeatLastPollToolStripMenuItem.Checked = !repeatLastPollToolStripMenuItem.Checked;
+            RepeatTimer.Enabled = repeatLastPollToolStripMenuItem.Checked;
+        }
+
+        private void RepeatTimer_Tick(object sender, EventArgs e)
+        {
+            if (AutoDACRef)
+            {
+                AutoDACStep();
+            }
+            else
+            {
+                StatusPollBN_Click(sender, e);
+            }
+        }
+
+        /// <summary>
+        /// Appends to the log from any thread, and to the log file while one is open.
+        /// </summary>
+        private void AppendTextBox(string value)
+        {
+            if (!LoggingOn) return;
+            if (SerialLogTB.InvokeRequired)
+            {
+                this.Invoke(new Action<string>(AppendTextBox), value);
+                return;
+            }
+            SerialLogTB.AppendText(value);
+            if (_logFile != null)
+            {
+                _logFile.Write(value);
+            }
+        }
+
+        private void SetTBValue(TextBox tb, string value)
+        {
+            if (tb.InvokeRequired)
+            {
+                this.Invoke(new Action<TextBox, string>(SetTBValue), tb, value);
+                return;
+            }
+            tb.Text = value;
+        }
+
+        private void SetCBValue(ComboBox cb, int index)
+        {
+            if (cb.InvokeRequired)
+            {
+                this.Invoke(new Action<ComboBox, int>(SetCBValue), cb, index);
+                return;
+            }
+            if ((index >= 0) && (index < cb.Items.Count))
+            {
+                cb.SelectedIndex = index;
+            }
+        }
+
+        private void SetUDValue(NumericUpDown ud, decimal value)
+        {
+            if (ud.InvokeRequired)
+            {
+                this.Invoke(new Action<NumericUpDown, decimal>(SetUDValue), ud, value);
+                return;
+            }
+            if ((value >= ud.Minimum) && (value <= ud.Maximum))
+            {
+                ud.Value = value;
+            }
+        }
+
+        //
+        // Value formats: levels in 0.1 mm, temperatures in 0.01 C, voltages in mV
+        //
+        private string ToMeters(UInt32 value)
+        {
+            // Offsets come back as the two's complement of a negative value.
+            return ((Int32)value / 10000.0).ToString("0.0000");
+        }
+
+        private string ToCelcius(UInt32 value)
+        {
+            return (value / 100.0).ToString("0.00");
+        }
+
+        private string ToVolts(UInt32 value)
+        {
+            return (value / 1000.0).ToString("0.000");
+        }
+
+        private string Timer2String(UInt32 value, int width)
+        {
+            return value.ToString().PadLeft(width);
+        }
+
+        private string ByteArray2HexString(ref byte[] data)
+        {
+            return BitConverter.ToString(data);
+        }
+
+        /// <summary>
+        /// Reads a box's number, in metres when Meters is set (the device takes 0.1 mm). A box that
+        /// does not parse is named in the log and false is returned, so nothing is sent.
+        /// </summary>
+        private bool GetBoxValue(TextBox tb, bool Meters, out Int32 value)
+        {
+            double d;
+            value = 0;
+            if (!double.TryParse(tb.Text, out d))
+            {
+                AppendTextBox(tb.Name + " is not a number (" + tb.Text + "), nothing sent.\n");
+                return false;
+            }
+            value = (Int32)Math.Round(Meters ? d * 10000 : d);
+            return true;
+        }
+
+        /// <summary>
+        /// The Serial No box holds digits or a serial such as EP1234/56; its digits are the number.
+        /// </summary>
+        private bool GetSerialNo(out UInt32 serialNo)
+        {
+            string digits = new string(Array.FindAll(SerialNumberTB.Text.ToCharArray(), char.IsDigit));
+            if (!UInt32.TryParse(digits, out serialNo))
+            {
+                AppendTextBox(SerialNumberTB.Name + " is not a number (" + SerialNumberTB.Text + "), nothing sent.\n");
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Sends the request built in _txMsg: each word low byte first, the order in which
+        /// EZMsg.RxBytes rebuilds them.
+        /// </summary>
+        private void SendMsg()
+        {
+            if (!_serialPort.IsOpen)
+            {
+                AppendTextBox("Serial port not open, nothing sent.\n");
+                return;
+            }
+            UInt16[] buff = _txMsg.Buff();
+            byte[] data = new byte[_txMsg.Length() * 2];
+            for (int i = 0; i < _txMsg.Length(); i++)
+            {
+                data[2 * i] = (byte)(buff[i] & 0xFF);
+                data[2 * i + 1] = (byte)(buff[i] >> 8);
+            }
+            _txMsg.SetLengths();
+            AppendTextBox(_txMsg.DebugStr(showRawDataToolStripMenuItem.Checked, showHexDataToolStripMenuItem.Checked));
+            _echoTime = DateTime.Now;
+            _echoBlockChars = _echoOn ? data.Length : 0;
+            _inProgress = true;
+            _serialPort.Write(data, 0, data.Length);
+        }
+
+        //
+        // Requests to the Address box's device (Status, Calibration, Config and Pulser tabs)
+        //
+        private void DeviceTypesCB_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            _txMsg.CurrentDeviceType = (UInt32)DeviceTypesCB.SelectedIndex;
+        }
+
+        private void StatusPollBN_Click(object sender, EventArgs e)
+        {
+            Int32 addr;
+            if (!GetBoxValue(AddressTB, false, out addr)) return;
+            _txMsg.MakeStatusPollMsg((UInt32)addr);
+            SendMsg();
+        }
+
+        private void GetMArksBN_Click(object sender, EventArgs e)
+        {
+            Int32 addr;
+            if (!GetBoxValue(AddressTB, false, out addr)) return;
+            _txMsg.MakeGetProbeMarksPoll((UInt32)addr);
+            SendMsg();
+            SetTopMarkBN.Enabled = true;
+            SetBottomMarkBN.Enabled = true;
+            SetBottomWaterMarkBN.Enabled = true;
+        }
+
+        private void SetTopMarkBN_Click(object sender, EventArgs e)
+        {
+            Int32 addr, mark;
+            if (!GetBoxValue(AddressTB, false, out addr) || !GetBoxValue(ProbeTopMarkTB, true, out mark)) return;
+            _txMsg.MakeSetTopMarkPoll((UInt32)addr, (UInt32)mark);
+            SendMsg();
+        }
+
+        private void SetBottomMarkBN_Click(object sender, EventArgs e)
+        {
+            Int32 addr, mark;
+            if (!GetBoxValue(AddressTB, false, out addr) || !GetBoxValue(ProbeBottomMarkTB, true, out mark)) return;
+            _txMsg.MakeSetBottomMarkPoll((UInt32)addr, (UInt32)mark);
+            SendMsg();
+        }
+
+        private void SetBottomWaterMarkBN_Click(object sender, EventArgs e)
+        {
+            Int32 addr, mark;
+            if (!GetBoxValue(AddressTB, false, out addr) || !GetBoxValue(ProbeBottomMarkTB, true, out mark)) return;
+            _txMsg.MakeSetBottomMarkWaterPoll((UInt32)addr, (UInt32)mark);
+            SendMsg();
+        }
+
+        public void DoVersionPoll()
+        {
+            Int32 addr;
+            if (!GetBoxValue(AddressTB, false, out addr)) return;
+            _txMsg.MakePollVersionMsg((UInt32)addr);
+            SendMsg();
+        }
+
+        private void VersionPollBN_Click(object sender, EventArgs e)
+        {
+            DoVersionPoll();
+        }
+
+        private void GetConfigBN_Click(object sender, EventArgs e)
+        {
+            Int32 addr;
+            if (!GetBoxValue(AddressTB, false, out addr)) return;
+            _txMsg.MakeGetConfigMsg((UInt32)addr);
+            SendMsg();
+            SetConfigBN.Enabled = true;
+        }
+
+        private void SetConfigBN_Click(object sender, EventArgs e)
+        {
+            Int32 addr, length, capacity, productOffset, waterOffset;
+            if (!GetBoxValue(AddressTB, false, out addr) || !GetBoxValue(ProbeLengthTB, true, out length)
+                || !GetBoxValue(TankCapacityTB, false, out capacity) || !GetBoxValue(ProductOffsetTB, true, out productOffset)
+                || !GetBoxValue(WaterOffsetTB, true, out waterOffset)) return;
+            _txMsg.MakeSetConfigPoll((UInt32)addr, (UInt32)UnitsCB.SelectedIndex, (UInt32)TankTypeCB.SelectedIndex, (UInt32)length,
+                (UInt32)capacity, productOffset, waterOffset, ProductionStateCB.SelectedIndex);
+            SendMsg();
+        }
+
+        private void DACRefPollBN_Click(object sender, EventArgs e)
+        {
+            Int32 addr;
+            if (!GetBoxValue(AddressTB, false, out addr)) return;
+            _txMsg.MakeGetDACRefMsg((UInt32)addr);
+            SendMsg();
+            SetDACRefBN.Enabled = true;
+            AutoTuneDnBN.Enabled = true;
+        }
+
+        private void SetDACRefBN_Click(object sender, EventArgs e)
+        {
+            Int32 addr;
+            if (!GetBoxValue(AddressTB, false, out addr)) return;
+            _txMsg.MakeSetDACRefMsg((UInt32)addr, (UInt32)RefDACUpDown.Value, (UInt32)DACSlopeUpDn.Value, (UInt32)PeriodUpDown.Value,
+                (UInt32)DutyUpDown.Value, (UInt32)ChargeMSUpDown.Value, (UInt32)WidthUsUpDown.Value);
+            SendMsg();
+        }
+
+        //
+        // Initialize tab: the bench workflow, sent to address 0 or to the Serial No
+        //
+        private void DeviceTypeCB_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            _txMsg.CurrentDeviceType = (UInt32)DeviceTypeCB.SelectedIndex;
+            DeviceSubTypeCB.Items.Clear();
+            if (DeviceTypeCB.SelectedIndex == (int)EZMsg.EDeviceType.PROBE_DEVICE_TYPE)
+            {
+                DeviceSubTypeCB.Items.AddRange(new object[] { "25\" probe", "22\" probe", "18\" probe" });
+            }
+        }
+
+        private void DeviceSubTypeCB_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            int i = DeviceSubTypeCB.SelectedIndex;
+            if (i < 0) return;
+            ProbeLengthTB2.Text = ToMeters(ProbeModels[i, 0]);
+            ProbeTopMarkTB2.Text = ToMeters(ProbeModels[i, 1]);
+            ProbeBottomMarkTB2.Text = ToMeters(ProbeModels[i, 2]);
+        }
+
+        private void EnableInitButtons()
+        {
+            SetTopMarkBN2.Enabled = true;
+            SetBottomWaterMarkBN2.Enabled = true;
+            AutoTuneDnBN2.Enabled = true;
+            AutoTuneDnBN3.Enabled = true;
+        }
+
+        private void InitStatusPollBN_Click(object sender, EventArgs e)
+        {
+            _txMsg.MakePollVersionMsg(0);
+            SendMsg();
+            EnableInitButtons();
+        }
+
+        private void GetVersionWithAddrPoll(EZMsg.EDeviceType DeviceType)
+        {
+            UInt32 serialNo;
+            if (!GetSerialNo(out serialNo)) return;
+            _txMsg.CurrentDeviceType = (UInt32)DeviceType;
+            _txMsg.MakePollVersionMsg(serialNo);
+            SendMsg();
+            EnableInitButtons();
+        }
+
+        private void GetVersionWithAddrPollBN_Click(object sender, EventArgs e)
+        {
+            GetVersionWithAddrPoll(EZMsg.EDeviceType.PROBE_DEVICE_TYPE);
+        }
+
+        private void GetVersionSensorWithAddrPollBN_Click(object sender, EventArgs e)
+        {
+            GetVersionWithAddrPoll(EZMsg.EDeviceType.SENSOR_DEVICE_TYPE);
+        }
+
+        private void InitDeviceBN_Click(object sender, EventArgs e)
+        {
+            UInt32 serialNo;
+            if (!GetSerialNo(out serialNo)) return;
+            if (DeviceTypeCB.SelectedIndex == (int)EZMsg.EDeviceType.SENSOR_DEVICE_TYPE)
+            {
+                _txMsg.MakeInitSensorPoll(serialNo);
+            }
+            else
+            {
+                Int32 length, capacity, productOffset, waterOffset;
+                if (!GetBoxValue(ProbeLengthTB2, true, out length) || !GetBoxValue(TankCapacityTB, false, out capacity)
+                    || !GetBoxValue(ProductOffsetTB, true, out productOffset) || !GetBoxValue(WaterOffsetTB, true, out waterOffset)) return;
+                _txMsg.MakeInitProbePoll(serialNo, (UInt32)UnitsCB.SelectedIndex, (UInt32)TankTypeCB.SelectedIndex, (UInt32)length,
+                    (UInt32)capacity, productOffset, waterOffset, ProductionStateCB.SelectedIndex,
+                    (UInt32)PeriodUpDown.Value, (UInt32)DutyUpDown.Value, (UInt32)ChargeMSUpDown.Value, (UInt32)RefDACUpDown.Value,
+                    (UInt32)DACSlopeUpDn.Value, (UInt32)WidthUsUpDown.Value, 0);
+            }
+            SendMsg();
+            EnableInitButtons();
+        }
+
+        private void SetTopMarkBN2_Click(object sender, EventArgs e)
+        {
+            Int32 mark;
+            if (!GetBoxValue(ProbeTopMarkTB2, true, out mark)) return;
+            _txMsg.MakeSetTopMarkPoll(0, (UInt32)mark);
+            SendMsg();
+        }
+
+        private void SetBottomWaterMarkBN2_Click(object sender, EventArgs e)
+        {
+            Int32 mark;
+            if (!GetBoxValue(ProbeBottomMarkTB2, true, out mark)) return;
+            _txMsg.MakeSetBottomMarkWaterPoll(0, (UInt32)mark);
+            SendMsg();
+        }
+
+        private void ValidateBN_Click(object sender, EventArgs e)
+        {
+            ValidateProbe = true;
+            _txMsg.MakeValidationPollMsg(0);
+            SendMsg();
+        }
+
+        //
+        // Auto adjust DAC: steps the DAC down, polling each step, and settles in the middle of the
+        // run of good steps.
+        //
+        private void DACRangesCB_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            DACCalibType = (TDACCalibType)DACRangesCB.SelectedIndex;
+        }
+
+        private void AutoTuneDnBN_Click(object sender, EventArgs e)
+        {
+            _goodDACHigh = 0;
+            _goodDACLow = 0;
+            AutoDACRefEnd = false;
+            AutoDACRef = true;
+            LinesInBlock = 20;
+            AutoTuneDnBN.Enabled = false;
+            AutoTuneDnBN2.Enabled = false;
+            AutoTuneDnBN3.Enabled = false;
+            SendAutoDACStep(RefDACUpDown.Value);
+            RepeatTimer.Start();
+        }
+
+        private void AutoTuneDnBN2_Click(object sender, EventArgs e)
+        {
+            DACRangesCB.SelectedIndex = (int)TDACCalibType.FULL_RANGE_DAC_CALIBTYPE;
+            AutoTuneDnBN_Click(sender, e);
+        }
+
+        private void AutoTuneDnBN3_Click(object sender, EventArgs e)
+        {
+            DACRangesCB.SelectedIndex = (int)TDACCalibType.WATER_FULL_RANGE_DAC_CALIBTYPE;
+            AutoTuneDnBN_Click(sender, e);
+        }
+
+        private void SendAutoDACStep(decimal DAC)
+        {
+            AutoDACPollCount = 0;
+            GoodDACPollCount = 0;
+            RefDACUpDown.Value = DAC;
+            SetDACRefBN_Click(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// One RepeatTimer tick of the run: a DAC poll, or, once the step's polls are in, the next step.
+        /// </summary>
+        private void AutoDACStep()
+        {
+            UInt32 polls = AutoDACRefEnd ? 1 : DACPollsPerStep;
+            if (AutoDACPollCount < polls)
+            {
+                Int32 addr;
+                if (!GetBoxValue(AddressTB, false, out addr)) return;
+                AutoDACPollCount++;
+                _txMsg.MakeDACRefPollMsg((UInt32)addr);
+                SendMsg();
+                return;
+            }
+            decimal dac = RefDACUpDown.Value;
+            if (AutoDACRefEnd)
+            {
+                StopAuto();
+                AppendTextBox("Auto adjust DAC done, DAC = " + dac.ToString() + " mV\n");
+                return;
+            }
+            // Every judged poll (all but the first) must have been good.
+            bool good = (GoodDACPollCount == polls - 1);
+            if (good)
+            {
+                if (_goodDACHigh == 0) _goodDACHigh = dac;
+                _goodDACLow = dac;
+            }
+            decimal next = dac - RefDACUpDown.Increment;
+            if ((good || (_goodDACHigh == 0)) && (next >= RefDACUpDown.Minimum))
+            {
+                SendAutoDACStep(next);
+            }
+            else if (_goodDACHigh == 0)
+            {
+                StopAuto();
+                AppendTextBox("Auto adjust DAC failed, no step was good\n");
+            }
+            else
+            {
+                AutoDACRefEnd = true;
+                SendAutoDACStep(decimal.Truncate((_goodDACHigh + _goodDACLow) / 2));
+            }
+        }
+
+        private void StopAuto()
+        {
+            if (InvokeRequired)
+            {
+                this.Invoke(new Action(StopAuto));
+                return;
+            }
+            AutoDACRef = false;
+            AutoDACRefEnd = false;
+            RepeatTimer.Stop();
+            AutoTuneDnBN.Enabled = true;
+            AutoTuneDnBN2.Enabled = true;
+            AutoTuneDnBN3.Enabled = true;
+        }
+
+        //
+        // Boot loader commands, used by the firmware upgrade; a boot loader answers at address 0
+        //
+        public void DoBTStatusPoll()
+        {
+            _txMsg.MakePollBTVersionMsg(0);
+            SendMsg();
+        }
+
+        public void DoBTGotoBoot()
+        {
+            _txMsg.MakeGotoBootMsg(0);
+            SendMsg();
+        }
+
+        public void DoBTGotoApp()
+        {
+            _txMsg.MakeGotoAppMsg(0);
+            SendMsg();
+        }
+
+        public void DoBTWritePage(UInt32 PageNumber, ref byte[] PageBuff)
+        {
+            _txMsg.MakeWriteFlashMsg(0, PageNumber, ref PageBuff);
+            SendMsg();
+        }
+
+        public void DoBTReadPage(UInt32 PageNumber)
+        {
+            _txMsg.MakeReadFlashMsg(0, PageNumber);
+            SendMsg();
+        }
+
+        public void DoBTSetCRC(UInt32 PageNumber, UInt32 CRC)
+        {
+            _txMsg.MakeSetCRCMsg(0, PageNumber, CRC);
+            SendMsg();
         }
     }
 }
