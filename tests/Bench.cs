@@ -48,7 +48,14 @@ namespace EZProtocol.Tests
         public string Log => Get<RichTextBox>("SerialLogTB").Text;
         public string DeviceOutput { get { lock (_deviceOut) return _deviceOut.ToString(); } }
 
-        public void Click(string button) => Get<Button>(button).PerformClick();
+        /// <summary>Clicks a button, on its tab as a user does (a hidden button takes no click).</summary>
+        public void Click(string name)
+        {
+            Button button = Get<Button>(name);
+            if (button.Parent is TabPage page) ((TabControl)page.Parent).SelectedTab = page;
+            button.PerformClick();
+        }
+
         public void Menu(string item) => Get<ToolStripMenuItem>(item).PerformClick();
         public void SetText(string box, string text) => Get<TextBox>(box).Text = text;
         public string Text(string box) => Get<TextBox>(box).Text;
@@ -69,6 +76,46 @@ namespace EZProtocol.Tests
         public static void Assert(Func<bool> condition, string what, int ms = 5000)
         {
             Xunit.Assert.True(WaitFor(condition, ms), what);
+        }
+
+        /// <summary>Runs the action on the first open form that matches once it shows (modal ones too).</summary>
+        public static void OnForm(Func<Form, bool> match, Action<Form> action)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form form = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(match);
+                if (form == null) return;
+                timer.Stop();
+                timer.Dispose();
+                action(form);
+            };
+            timer.Start();
+        }
+
+        /// <summary>Closes the message box with this caption (shown by the reader thread) and returns its text.</summary>
+        public static string CloseMessageBox(string caption, int ms = 5000)
+        {
+            string text = null;
+            OnForm(f => f.Text == caption, f =>
+            {
+                text = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                f.BeginInvoke(new Action(f.Close));
+            });
+            Assert(() => text != null, "no \"" + caption + "\" box", ms);
+            return text;
+        }
+
+        /// <summary>Answers the next file dialog with the path, as a user typing it and pressing Open or Save.</summary>
+        public static void AnswerFileDialog(string path)
+        {
+            OnForm(f => f.GetType().Name == "DialogForm", f =>
+            {
+                const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                object dialog = f.GetType().GetField("owner", flags).GetValue(f);
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = path;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(dialog)).PerformClick();
+            });
         }
 
         /// <summary>Clears the log, clicks, and waits until the log holds the text.</summary>

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Xunit;
 
@@ -23,6 +25,177 @@ namespace EZProtocol.Tests
                 Assert.Equal("EP0012/34", bench.Text("SerialNumberTB"));
                 Assert.Equal(1, bench.Get<ComboBox>("DeviceTypesCB").SelectedIndex);
                 Assert.Equal(1, bench.Get<ComboBox>("DeviceTypeCB").SelectedIndex);
+            }
+        }
+
+        [Fact]
+        public void NoPortOpenSendsNothing()
+        {
+            MainForm form = new MainForm();
+            form.Show();
+            typeof(MainForm).GetMethod("StatusPollBN_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(form, new object[] { null, null });
+            Assert.Contains("Serial port not open", ((RichTextBox)typeof(MainForm).GetField("SerialLogTB",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).Text);
+            form.Close();
+        }
+    }
+
+    public class TabTests
+    {
+        [Fact]
+        public void GetStatusFillsStatusTab()
+        {
+            using (Bench bench = new Bench())
+            {
+                bench.ClickAndWait("StatusPollBN", "uProcTemp");
+                Assert.Equal(1.2, double.Parse(bench.Text("ProductLevelTB")));
+                Assert.Equal(0.3, double.Parse(bench.Text("WaterLevelTB")));
+                Assert.Equal(25.0, double.Parse(bench.Text("ProbeTempTB")));
+                Assert.Equal(38.0, double.Parse(bench.Text("PulserVoltageTB")));
+                Assert.Equal("PROBE_OK", bench.Text("DeviceStatusTB"));
+            }
+        }
+
+        [Fact]
+        public void SetMarksAreReadBackByGetMarks()
+        {
+            using (Bench bench = new Bench())
+            {
+                Assert.False(bench.Get<Button>("SetTopMarkBN").Enabled);
+                bench.ClickAndWait("GetMArksBN", "Bottom mark");
+                Assert.Equal("21780", bench.Text("ProductTimerTB"));
+                Assert.True(bench.Get<Button>("SetTopMarkBN").Enabled);
+                bench.SetText("ProbeTopMarkTB", (2.45).ToString());
+                bench.ClickAndWait("SetTopMarkBN", "Top mark");
+                bench.SetText("ProbeBottomMarkTB", (0.31).ToString());
+                bench.ClickAndWait("SetBottomMarkBN", "Bottom mark");
+                bench.SetText("ProbeBottomMarkTB", (0.29).ToString());
+                bench.ClickAndWait("SetBottomWaterMarkBN", "Bottom mark");
+                bench.ClickAndWait("GetMArksBN", "Bottom mark");
+                Assert.Contains("Top mark \t= " + (2.45).ToString("0.0000"), bench.Log);
+                Assert.Contains("Bottom mark \t= " + (0.31).ToString("0.0000"), bench.Log);
+                Bench.Assert(() => bench.DeviceOutput.Contains("F_SET_BOTTOM_WATER=2900"), "water mark not set");
+            }
+        }
+
+        [Fact]
+        public void SetConfigIsReadBackByGetConfig()
+        {
+            using (Bench bench = new Bench())
+            {
+                bench.SetText("AddressTB", "1234");
+                bench.ClickAndWait("GetConfigBN", "Manu state");
+                Assert.Equal("1000", bench.Text("TankCapacityTB"));
+                Assert.Equal(6, bench.Get<ComboBox>("ProductionStateCB").SelectedIndex);
+                bench.Get<ComboBox>("UnitsCB").SelectedIndex = 2;
+                bench.Get<ComboBox>("TankTypeCB").SelectedIndex = 2;
+                bench.Get<ComboBox>("ProductionStateCB").SelectedIndex = 4;
+                bench.SetText("ProbeLengthTB", (2.54).ToString());
+                bench.SetText("TankCapacityTB", "1500");
+                bench.SetText("ProductOffsetTB", (-0.0125).ToString());
+                bench.SetText("WaterOffsetTB", (0.005).ToString());
+                bench.ClickAndWait("SetConfigBN", "Manu state");
+                bench.Get<ComboBox>("UnitsCB").SelectedIndex = 0;
+                bench.Get<ComboBox>("TankTypeCB").SelectedIndex = 0;
+                bench.Get<ComboBox>("ProductionStateCB").SelectedIndex = 0;
+                bench.SetText("ProductOffsetTB", "0");
+                bench.ClickAndWait("GetConfigBN", "Manu state");
+                Assert.Equal(2, bench.Get<ComboBox>("UnitsCB").SelectedIndex);
+                Assert.Equal(2, bench.Get<ComboBox>("TankTypeCB").SelectedIndex);
+                Assert.Equal(4, bench.Get<ComboBox>("ProductionStateCB").SelectedIndex);
+                Assert.Equal("1500", bench.Text("TankCapacityTB"));
+                Assert.Equal(-0.0125, double.Parse(bench.Text("ProductOffsetTB")));
+                Assert.Equal(0.005, double.Parse(bench.Text("WaterOffsetTB")));
+                Assert.Contains("ProbeLength \t= " + (2.54).ToString("0.0000"), bench.Log);
+            }
+        }
+
+        [Fact]
+        public void SetPulserParsIsReadBackByGetPulserPars()
+        {
+            using (Bench bench = new Bench())
+            {
+                bench.ClickAndWait("DACRefPollBN", "Pulser ints \t=");
+                Assert.Equal(800, bench.Get<NumericUpDown>("RefDACUpDown").Value);
+                Assert.True(bench.Get<Button>("SetDACRefBN").Enabled);
+                decimal[] values = { 725, 3, 100, 20, 10, 4 };
+                string[] boxes = { "RefDACUpDown", "DACSlopeUpDn", "PeriodUpDown", "DutyUpDown", "ChargeMSUpDown", "WidthUsUpDown" };
+                for (int i = 0; i < boxes.Length; i++) bench.Get<NumericUpDown>(boxes[i]).Value = values[i];
+                bench.ClickAndWait("SetDACRefBN", "Pulse width \t=");
+                foreach (string box in boxes) bench.Get<NumericUpDown>(box).Value = bench.Get<NumericUpDown>(box).Minimum;
+                bench.ClickAndWait("DACRefPollBN", "Pulser ints \t=");
+                Assert.Equal(values, boxes.Select(b => bench.Get<NumericUpDown>(b).Value).ToArray());
+                Assert.Contains("CurDAC mV \t= 725", bench.Log);
+            }
+        }
+
+        [Fact]
+        public void BoxWithLettersSendsNothing()
+        {
+            using (Bench bench = new Bench())
+            {
+                bench.ClickAndWait("GetMArksBN", "Bottom mark");
+                bench.SetText("ProbeTopMarkTB", "abc");
+                bench.ClickAndWait("SetTopMarkBN", "ProbeTopMarkTB is not a number");
+                bench.SetText("AddressTB", "x1");
+                bench.ClickAndWait("StatusPollBN", "AddressTB is not a number");
+                Bench.WaitFor(() => false, 300);
+                Assert.Single(Regex.Matches(bench.DeviceOutput, "request"));
+                Assert.DoesNotContain("[STX]", bench.Log);
+            }
+        }
+    }
+
+    public class InitializeTabTests
+    {
+        [Fact]
+        public void InitializeMarksAndValidateProbe()
+        {
+            using (Bench bench = new Bench())
+            {
+                bench.Get<ComboBox>("DeviceTypeCB").SelectedIndex = 1;
+                ComboBox models = bench.Get<ComboBox>("DeviceSubTypeCB");
+                Assert.Equal(3, models.Items.Count);
+                models.SelectedIndex = 0;
+                Assert.Equal(2.54, double.Parse(bench.Text("ProbeLengthTB2")));
+                Assert.Equal(2.5, double.Parse(bench.Text("ProbeTopMarkTB2")));
+                Assert.Equal(0.3, double.Parse(bench.Text("ProbeBottomMarkTB2")));
+                bench.SetText("SerialNumberTB", "5678");
+                bench.ClickAndWait("InitDeviceBN", "SerialNumber \t= EP0056/78");
+                Assert.True(bench.Get<Button>("SetTopMarkBN2").Enabled);
+                bench.ClickAndWait("GetVersionProbeWithAddrPollBN", "Address      \t= 5678");
+                Assert.Contains("SerialNumber \t= EP0056/78", bench.Log);
+                bench.ClickAndWait("SetTopMarkBN2", "Top mark");
+                bench.ClickAndWait("SetBottomWaterMarkBN2", "Bottom mark");
+
+                bench.ClickAndWait("ValidateBN", "Bottom mark");
+                string report = Bench.CloseMessageBox("Approved");
+                Assert.Contains("All values passed", report);
+                Assert.Equal(10, Regex.Matches(bench.Log, "\tOK\n").Count);
+
+                models.SelectedIndex = 1;
+                bench.ClickAndWait("SetTopMarkBN2", "Top mark");
+                bench.ClickAndWait("ValidateBN", "Bottom mark");
+                report = Bench.CloseMessageBox("Rejected");
+                Assert.Matches("Top mark \t= [0-9.,]+\tFAILED\n", report);
+                Assert.Equal(9, Regex.Matches(bench.Log, "\tOK\n").Count);
+            }
+        }
+
+        [Fact]
+        public void InitializeSensor()
+        {
+            using (Bench bench = new Bench("--type 2"))
+            {
+                bench.Get<ComboBox>("DeviceTypeCB").SelectedIndex = 2;
+                Assert.Empty(bench.Get<ComboBox>("DeviceSubTypeCB").Items);
+                bench.SetText("SerialNumberTB", "4321");
+                bench.ClickAndWait("InitDeviceBN", "SerialNumber \t= ES0043/21");
+                bench.SetText("SerialNumberTB", "ES0043/21");
+                bench.ClickAndWait("GetVersionSensorWithAddrPollBN", "DeviceStatus \t= SENSOR_OK");
+                Assert.Contains("Address      \t= 4321", bench.Log);
+                Assert.Contains("DeviceType \t= SENSOR", bench.Log);
             }
         }
     }
