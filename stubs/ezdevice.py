@@ -9,7 +9,7 @@ that carries data is stored first. It also plays the boot loader for the firmwar
 
 usage: ezdevice.py PATH [--type 1|2] [--serial DIGITS] [--window LO HI] [--floats 2|1]
 """
-import argparse, os, select, signal, sys, tty
+import argparse, os, select, signal, sys, time, tty
 
 STX, CRC, ETX, MULT, PACK = 0xFA, 0xFB, 0xFC, 0xFD, 0xA0
 NAMES = {0xA1: "F_PROTOCOL_VERSION", 0xA2: "F_TYPE", 0xA3: "F_OEM", 0xA4: "F_VERSION", 0xA5: "F_DO_READING",
@@ -270,6 +270,7 @@ def main():
                 if STX in frame:
                     reply = device.handle(frame[frame.index(STX):])
                     if reply:
+                        time.sleep(0.03)   # the device's turnaround: its answer follows the echo
                         os.write(master, reply)
     finally:
         os.remove(args.path)

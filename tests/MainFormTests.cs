@@ -200,3 +200,154 @@ namespace EZProtocol.Tests
         }
     }
 }
+
+namespace EZProtocol.Tests
+{
+    public class AutoAdjustDACTests
+    {
+        static void Run(Bench bench, string button, decimal startDAC, string end)
+        {
+            bench.Get<Timer>("RepeatTimer").Interval = 150;
+            bench.ClickAndWait("DACRefPollBN", "Pulser ints \t=");
+            bench.ClickAndWait("InitStatusPollBN", "DeviceStatus \t=");
+            bench.Get<NumericUpDown>("RefDACUpDown").Value = startDAC;
+            bench.ClickAndWait(button, end, 60000);
+            Assert.False(bench.Get<Timer>("RepeatTimer").Enabled);
+            Assert.True(bench.Get<Button>("AutoTuneDnBN").Enabled);
+        }
+
+        static void AssertSettlesInWindowMiddle(Bench bench)
+        {
+            Assert.Contains("Ints\tReads\tFloats\tPulses\tQlty", bench.Log);
+            Assert.Matches("\\*BAD\\* \t   875\t", bench.Log);
+            Assert.Matches("good  \t   850\t", bench.Log);
+            Assert.Matches("good  \t   700\t", bench.Log);
+            Assert.Matches("\\*BAD\\* \t   675\t", bench.Log);
+            Assert.DoesNotMatch("\t   650\t", bench.Log);
+            Assert.Contains("DAC = 775 mV", bench.Log);
+            Assert.Equal(775, bench.Get<NumericUpDown>("RefDACUpDown").Value);
+            bench.Get<NumericUpDown>("RefDACUpDown").Value = 900;
+            bench.ClickAndWait("DACRefPollBN", "Pulser ints \t=");
+            Assert.Contains("RefDAC mV \t= 775", bench.Log);
+        }
+
+        [Fact]
+        public void AutoAdjustSettlesInTheMiddleOfTheGoodWindow()
+        {
+            using (Bench bench = new Bench("--window 700 850"))
+            {
+                Run(bench, "AutoTuneDnBN", 900, "Auto adjust DAC done");
+                AssertSettlesInWindowMiddle(bench);
+            }
+        }
+
+        [Fact]
+        public void FinalAutoAdjustJudgesOneFloat()
+        {
+            using (Bench bench = new Bench("--window 700 850 --floats 1"))
+            {
+                Run(bench, "AutoTuneDnBN3", 900, "Auto adjust DAC done");
+                Assert.Equal(4, bench.Get<ComboBox>("DACRangesCB").SelectedIndex);
+                AssertSettlesInWindowMiddle(bench);
+            }
+        }
+
+        [Fact]
+        public void FirstAutoAdjustJudgesTwoFloats()
+        {
+            using (Bench bench = new Bench("--window 700 850"))
+            {
+                Run(bench, "AutoTuneDnBN2", 900, "Auto adjust DAC done");
+                Assert.Equal(1, bench.Get<ComboBox>("DACRangesCB").SelectedIndex);
+                AssertSettlesInWindowMiddle(bench);
+            }
+        }
+
+        [Fact]
+        public void AutoAdjustBelowTheWindowFindsNoGoodStep()
+        {
+            using (Bench bench = new Bench("--window 700 850"))
+            {
+                Run(bench, "AutoTuneDnBN", 200, "no step was good");
+                Assert.Matches("\\*BAD\\* \t    25\t", bench.Log);
+                Assert.DoesNotContain("good  \t", bench.Log);
+            }
+        }
+    }
+
+    public class MenuTests
+    {
+        [Fact]
+        public void RawAndHexDataChangeHowRepliesPrint()
+        {
+            using (Bench bench = new Bench())
+            {
+                bench.Menu("showRawDataToolStripMenuItem");
+                bench.ClickAndWait("InitStatusPollBN", "DeviceStatus \t=");
+                Assert.Contains("{ 0xFA ", bench.Log);
+                Assert.DoesNotContain("[STX]", bench.Log);
+                bench.Menu("showRawDataToolStripMenuItem");
+                bench.Menu("showHexDataToolStripMenuItem");
+                bench.ClickAndWait("InitStatusPollBN", "DeviceStatus \t=");
+                Assert.Contains("{ 0xDD 0xFF ", bench.Log);
+                bench.Menu("showHexDataToolStripMenuItem");
+                bench.ClickAndWait("InitStatusPollBN", "DeviceStatus \t=");
+                Assert.Contains("[STX]", bench.Log);
+            }
+        }
+
+        [Fact]
+        public void CsvWithRepeatStatusPollWritesRowsUntilStopped()
+        {
+            using (Bench bench = new Bench())
+            {
+                bench.Menu("generateCSVToolStripMenuItem");
+                bench.Menu("clearLogToolStripMenuItem");
+                bench.Menu("repeatLastPollToolStripMenuItem");
+                Bench.Assert(() => Regex.Matches(bench.Log, "1.2000").Count >= 2, "no two CSV rows", 5000);
+                bench.Menu("repeatLastPollToolStripMenuItem");
+                Bench.WaitFor(() => false, 300);
+                string log = bench.Log;
+                Assert.StartsWith("Ints\tReads\tFloats\tPulses\tQlty\t  Temp\tProd level", log.Substring(log.IndexOf("Ints\t")));
+                Assert.Single(Regex.Matches(log, "Prod level"));
+                Bench.WaitFor(() => false, 1500);
+                Assert.Equal(log, bench.Log);
+            }
+        }
+
+        [Fact]
+        public void WithCommsEchoOffTheEchoShowsAsAFrame()
+        {
+            using (Bench bench = new Bench())
+            {
+                bench.ClickAndWait("InitStatusPollBN", "DeviceStatus \t=");
+                string request = bench.Log.Substring(0, bench.Log.IndexOf('\n'));
+                Assert.Single(Regex.Matches(bench.Log, Regex.Escape(request)));
+                bench.Menu("commsEchoToolStripMenuItem");
+                bench.ClickAndWait("InitStatusPollBN", "DeviceStatus \t=");
+                Assert.Equal(2, Regex.Matches(bench.Log, Regex.Escape(request)).Count);
+            }
+        }
+
+        [Fact]
+        public void LogFileHoldsWhatTheLogShowedAndClearAndExitWork()
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid() + ".txt");
+            using (Bench bench = new Bench())
+            {
+                Bench.AnswerFileDialog(path);
+                bench.Menu("logToFIleToolStripMenuItem");
+                bench.ClickAndWait("InitStatusPollBN", "DeviceStatus \t=");
+                string shown = bench.Log;
+                bench.Menu("closeLogFileToolStripMenuItem");
+                bench.ClickAndWait("StatusPollBN", "DeviceStatus \t=");
+                Assert.Equal(shown, System.IO.File.ReadAllText(path));
+                bench.Menu("clearLogToolStripMenuItem");
+                Assert.Equal("", bench.Log);
+                bench.Menu("exitToolStripMenuItem1");
+                Assert.True(bench.Form.IsDisposed || !bench.Form.Visible);
+            }
+            System.IO.File.Delete(path);
+        }
+    }
+}
