@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace EZProtocol.Tests
+{
+    public class FirmwareTests
+    {
+        static T Get<T>(Firmware firmware, string name)
+        {
+            return (T)typeof(Firmware).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(firmware);
+        }
+
+        /// <summary>Opens Firmware > Upgrade, runs the steps in the modal dialog, closes it and returns its log.</summary>
+        static string Upgrade(Bench bench, Action<Firmware, Func<string>> steps)
+        {
+            string log = null;
+            Bench.OnForm(f => f is Firmware, f =>
+            {
+                Firmware firmware = (Firmware)f;
+                Func<string> text = () => Get<RichTextBox>(firmware, "LoadLogTB").Text;
+                try
+                {
+                    steps(firmware, text);
+                }
+                finally
+                {
+                    log = text();
+                    firmware.Close();
+                }
+            });
+            bench.Menu("upgradeFirmwareToolStripMenuItem");
+            Assert.NotNull(log);
+            return log;
+        }
+
+        static bool Load(Firmware firmware, Func<string> text, string path, string outcome)
+        {
+            Bench.AnswerFileDialog(path);
+            Get<Button>(firmware, "LoadFileBN").PerformClick();
+            return Bench.WaitFor(() => text().Contains(outcome));
+        }
+
+        [Fact]
+        public void DownloadUpgradesTheDeviceThroughItsBootLoader()
+        {
+            string hex = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "probe.hex");
+            using (Bench bench = new Bench())
+            {
+                string log = Upgrade(bench, (firmware, text) =>
+                {
+                    if (!Load(firmware, text, hex, "HEX file good, ready to go!!")) return;
+                    Get<Button>(firmware, "DownLoadDB").PerformClick();
+                    Bench.WaitFor(() => text().Contains("Download state -> Download completed"), 20000);
+                    Bench.WaitFor(() => text().EndsWith("Download state -> Idle\n"), 5000);
+                });
+                Assert.Contains("Page count:\t2", log);
+                Assert.Contains("App version:\t01.02.04", log);
+                Assert.Contains("Download state -> Switching to boot...", log);
+                Assert.Contains("Page write:\t # 256", log);
+                Assert.Contains("Page write:\t # 258", log);
+                Assert.Contains("Download state -> Switching to app...", log);
+                Assert.EndsWith("Download state -> Download completed\nDownload state -> Idle\n", log);
+                Assert.DoesNotContain("FAILED", log);
+                Assert.Contains("CRC matched", bench.DeviceOutput);
+                Bench.Assert(() => bench.Log.Contains("DeviceStatus \t= PROBE_OK"), "no status after the upgrade");
+            }
+        }
+
+        [Fact]
+        public void BadRecordChecksumFailsTheLoadAndGetStatusAnswers()
+        {
+            string hex = Path.GetTempFileName();
+            string[] lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "probe.hex"));
+            lines[1] = lines[1].Substring(0, lines[1].Length - 2) + "00";
+            File.WriteAllLines(hex, lines);
+            using (Bench bench = new Bench())
+            {
+                string log = Upgrade(bench, (firmware, text) =>
+                {
+                    if (!Load(firmware, text, hex, "HEX file load failed!!")) return;
+                    Get<Button>(firmware, "GetStatusBN").PerformClick();
+                    Bench.WaitFor(() => text().EndsWith("Download state -> Get status\nDownload state -> Idle\n"));
+                });
+                Assert.Contains("HEX file load failed!!", log);
+                Assert.EndsWith("Download state -> Get status\nDownload state -> Idle\n", log);
+                Bench.Assert(() => bench.Log.Contains("DeviceStatus \t= PROBE_OK"), "Get Status shows no status");
+            }
+            File.Delete(hex);
+        }
+    }
+
+    public class CINIFileTests
+    {
+        [Fact]
+        public void ProfileValuesKeysAndSections()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "EZProtocol.ini"), "");
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = folder;
+            try
+            {
+                CINIFile ini = new CINIFile("EZProtocol.ini");
+                ini.GoToSection("Port");
+                ini.PutValue("Name", "/dev/ttyUSB9");
+                ini.PutValue("Speed", "9600");
+                ini.GoToSection("Probe");
+                ini.PutValue("Length", "25400");
+                ini.GoToSection("Port");
+                Assert.Equal("/dev/ttyUSB9", ini.GetValue("Name"));
+                Assert.Equal("", ini.GetValue("Parity"));
+                string s = "";
+                Assert.Equal(10, ini.GetKeys(ref s));
+                Assert.Equal("Name,Speed", s);
+                ini.GetSections(ref s);
+                Assert.Equal("Port,Probe", s);
+                ini.GoToSection("Port");
+                ini.PutValue("Speed", null);
+                ini.GetKeys(ref s);
+                Assert.Equal("Name", s);
+                ini.GoToSection("Probe");
+                Assert.Equal("25400", ini.GetValue("Length"));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
