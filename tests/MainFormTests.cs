@@ -241,24 +241,15 @@ namespace EZProtocol.Tests
             }
         }
 
-        [Fact]
-        public void FinalAutoAdjustJudgesOneFloat()
+        [Theory]
+        [InlineData("AutoTuneDnBN2", "--window 700 850", 1)]
+        [InlineData("AutoTuneDnBN3", "--window 700 850 --floats 1", 4)]
+        public void FirstAndFinalAutoAdjustJudgeTheirFloats(string button, string device, int range)
         {
-            using (Bench bench = new Bench("--window 700 850 --floats 1"))
+            using (Bench bench = new Bench(device))
             {
-                Run(bench, "AutoTuneDnBN3", 900, "Auto adjust DAC done");
-                Assert.Equal(4, bench.Get<ComboBox>("DACRangesCB").SelectedIndex);
-                AssertSettlesInWindowMiddle(bench);
-            }
-        }
-
-        [Fact]
-        public void FirstAutoAdjustJudgesTwoFloats()
-        {
-            using (Bench bench = new Bench("--window 700 850"))
-            {
-                Run(bench, "AutoTuneDnBN2", 900, "Auto adjust DAC done");
-                Assert.Equal(1, bench.Get<ComboBox>("DACRangesCB").SelectedIndex);
+                Run(bench, button, 900, "Auto adjust DAC done");
+                Assert.Equal(range, bench.Get<ComboBox>("DACRangesCB").SelectedIndex);
                 AssertSettlesInWindowMiddle(bench);
             }
         }
