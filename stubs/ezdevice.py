@@ -178,7 +178,7 @@ class Device:
                 self.in_boot, status = True, GOING_TO_BOOT
             elif marker == M["B_RESET"] and self.in_boot:
                 self.in_boot, status = False, GOING_TO_APP
-            elif marker == M["B_WRITE_PAGE"]:
+            elif marker == M["B_WRITE_PAGE"] and self.in_boot:
                 self.page_size = len(data)
                 if self.first_page is None or self.page < self.first_page:
                     self.first_page = self.page
