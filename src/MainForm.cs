@@ -1228,6 +1228,18 @@ namespace EZProtocol
             _serialPort.Write(data, 0, data.Length);
         }
 
+        /// <summary>
+        /// Builds a request to the Address box's device and sends it; false when the box is not a number.
+        /// </summary>
+        private bool SendToAddress(Func<UInt32, Boolean> MakeMsg)
+        {
+            Int32 addr;
+            if (!GetBoxValue(AddressTB, false, out addr)) return false;
+            MakeMsg((UInt32)addr);
+            SendMsg();
+            return true;
+        }
+
         //
         // Requests to the Address box's device (Status, Calibration, Config and Pulser tabs)
         //
@@ -1238,18 +1250,12 @@ namespace EZProtocol
 
         private void StatusPollBN_Click(object sender, EventArgs e)
         {
-            Int32 addr;
-            if (!GetBoxValue(AddressTB, false, out addr)) return;
-            _txMsg.MakeStatusPollMsg((UInt32)addr);
-            SendMsg();
+            SendToAddress(_txMsg.MakeStatusPollMsg);
         }
 
         private void GetMArksBN_Click(object sender, EventArgs e)
         {
-            Int32 addr;
-            if (!GetBoxValue(AddressTB, false, out addr)) return;
-            _txMsg.MakeGetProbeMarksPoll((UInt32)addr);
-            SendMsg();
+            if (!SendToAddress(_txMsg.MakeGetProbeMarksPoll)) return;
             SetTopMarkBN.Enabled = true;
             SetBottomMarkBN.Enabled = true;
             SetBottomWaterMarkBN.Enabled = true;
@@ -1281,10 +1287,7 @@ namespace EZProtocol
 
         public void DoVersionPoll()
         {
-            Int32 addr;
-            if (!GetBoxValue(AddressTB, false, out addr)) return;
-            _txMsg.MakePollVersionMsg((UInt32)addr);
-            SendMsg();
+            SendToAddress(_txMsg.MakePollVersionMsg);
         }
 
         private void VersionPollBN_Click(object sender, EventArgs e)
@@ -1294,10 +1297,7 @@ namespace EZProtocol
 
         private void GetConfigBN_Click(object sender, EventArgs e)
         {
-            Int32 addr;
-            if (!GetBoxValue(AddressTB, false, out addr)) return;
-            _txMsg.MakeGetConfigMsg((UInt32)addr);
-            SendMsg();
+            if (!SendToAddress(_txMsg.MakeGetConfigMsg)) return;
             SetConfigBN.Enabled = true;
         }
 
@@ -1314,21 +1314,15 @@ namespace EZProtocol
 
         private void DACRefPollBN_Click(object sender, EventArgs e)
         {
-            Int32 addr;
-            if (!GetBoxValue(AddressTB, false, out addr)) return;
-            _txMsg.MakeGetDACRefMsg((UInt32)addr);
-            SendMsg();
+            if (!SendToAddress(_txMsg.MakeGetDACRefMsg)) return;
             SetDACRefBN.Enabled = true;
             AutoTuneDnBN.Enabled = true;
         }
 
         private void SetDACRefBN_Click(object sender, EventArgs e)
         {
-            Int32 addr;
-            if (!GetBoxValue(AddressTB, false, out addr)) return;
-            _txMsg.MakeSetDACRefMsg((UInt32)addr, (UInt32)RefDACUpDown.Value, (UInt32)DACSlopeUpDn.Value, (UInt32)PeriodUpDown.Value,
-                (UInt32)DutyUpDown.Value, (UInt32)ChargeMSUpDown.Value, (UInt32)WidthUsUpDown.Value);
-            SendMsg();
+            SendToAddress(addr => _txMsg.MakeSetDACRefMsg(addr, (UInt32)RefDACUpDown.Value, (UInt32)DACSlopeUpDn.Value, (UInt32)PeriodUpDown.Value,
+                (UInt32)DutyUpDown.Value, (UInt32)ChargeMSUpDown.Value, (UInt32)WidthUsUpDown.Value));
         }
 
         //
