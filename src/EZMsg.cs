@@ -226,6 +226,7 @@ namespace EZProtocol
         public UInt32 TankType;
         public UInt32 PulseVelocity;
         public UInt32 ProbeLength;
+        public UInt32 TankDiameter;
         public UInt32 HasWaterFloat;   //0 = No; 1 = yes
         public UInt32 PulserVoltage;
         public UInt32 InputVoltage;
@@ -974,6 +975,8 @@ namespace EZProtocol
                 return false;
             if (AppendBCD(TProtocolMarker.F_PRODUCTION_STATE, (UInt32)ProductionState) < 0)
                 return false;
+            if (AppendBCD(TProtocolMarker.F_READ_RATE, ReadRate) < 0)
+                return false;
             return FinishMsg();
         }
 
@@ -1389,9 +1392,8 @@ namespace EZProtocol
                         if (GetBCD(ref TankType) < 0)
                             ErrorCode = TErrorCode.BCD_FORMAT_ERROR;
                         break;
-                    // The diameter field is stored into ProbeLength.
                     case TProtocolMarker.F_TANK_DIAMETER:
-                        if (GetBCD(ref ProbeLength) < 0)
+                        if (GetBCD(ref TankDiameter) < 0)
                             ErrorCode = TErrorCode.BCD_FORMAT_ERROR;
                         break;
                     case TProtocolMarker.F_PULSE_VELOCITY:
@@ -1417,9 +1419,12 @@ namespace EZProtocol
                     case TProtocolMarker.F_DAC_REF:
                         if (GetBCD(ref RefDACmV) < 0)
                             ErrorCode = TErrorCode.BCD_FORMAT_ERROR;
-                        // Split the value into its whole and fractional parts
-                        curRefDACmV = RefDACmV / 10000;
-                        RefDACmV %= 10000;
+                        // Split the value into its whole and fractional parts, when it was received
+                        if (RefDACmV != 0xFFFFFFFF)
+                        {
+                            curRefDACmV = RefDACmV / 10000;
+                            RefDACmV %= 10000;
+                        }
                         break;
                     case TProtocolMarker.F_FILTER_DEPTH:
                         if (GetBCD(ref FilterDepth) < 0)
@@ -1455,9 +1460,12 @@ namespace EZProtocol
                     case TProtocolMarker.F_VREF_SLOPE:
                         if (GetBCD(ref VRefSlope) < 0)
                             ErrorCode = TErrorCode.BCD_FORMAT_ERROR;
-                        // Split the slope into its whole and fractional parts
-                        curVRefSlope = VRefSlope / 10000;
-                        VRefSlope %= 10000;
+                        // Split the slope into its whole and fractional parts, when it was received
+                        if (VRefSlope != 0xFFFFFFFF)
+                        {
+                            curVRefSlope = VRefSlope / 10000;
+                            VRefSlope %= 10000;
+                        }
                         break;
                     case TProtocolMarker.F_BOOT_REASON:
                         if (GetBCD(ref ResetReason) < 0)
@@ -1590,6 +1598,7 @@ namespace EZProtocol
             TankType = 0xFFFFFFFF;
             PulseVelocity = 0xFFFFFFFF;
             ProbeLength = 0xFFFFFFFF;
+            TankDiameter = 0xFFFFFFFF;
             ProbeTop01mm = 0xFFFFFFFF;
             ProbeBottom01mm = 0xFFFFFFFF;
             ProbeTopTimer = 0xFFFFFFFF;
@@ -1890,9 +1899,9 @@ namespace EZProtocol
                 // bytes. Shorter runs are sent literally. Example: eight 0xFF bytes become 0xFD
                 // 0x08 then 0xFF, with 0xFF escaped as 0xA0 0x5F.
                 byte run = 1;
-                // The run counter is a byte, so a run of more than 255 equal bytes would wrap the
-                // count.
-                while ((i + run < PageBuff.Length) && (PageBuff[i] == PageBuff[i + run]))
+                // The run counter is a byte, so a run ends at 255 equal bytes and the rest starts
+                // the next run.
+                while ((run < 255) && (i + run < PageBuff.Length) && (PageBuff[i] == PageBuff[i + run]))
                     run++;
                 if (run >= 4)
                 {

@@ -218,7 +218,7 @@ namespace EZProtocol
                 {
                     DownloadPB.Minimum = (int)(FirstPage * PageSize);
                     DownloadPB.Maximum = (int)BinCodeLen;
-                    DownloadPB.Value = (int)(DownloadPageNumber * PageSize);
+                    DownloadPB.Value = (int)Math.Min(DownloadPageNumber * PageSize, BinCodeLen);
                 }
             }
         }
@@ -278,6 +278,12 @@ namespace EZProtocol
                 string line = string.Empty;
                 while ((line = sr.ReadLine()) != null)
                 {
+                    // A line too short for a record, or for its own byte count, fails the load.
+                    if ((line.Length < 11) || (line.Length < (HexToByte(line.Substring(1)) + 5) * 2 + 1))
+                    {
+                        sr.Close();
+                        return false;
+                    }
                     byte len = HexToByte(line.Substring(1));
                     UInt16 addr = (UInt16)((HexToByte(line.Substring(3)) << 8) + HexToByte(line.Substring(5)));
                     byte type = HexToByte(line.Substring(7));
@@ -441,6 +447,7 @@ namespace EZProtocol
             {
                 SetStatus(EDownloadState.GET_VERSION_DL_STATE);
                 _parent.DoBTStatusPoll();
+                StartPollTimer(PollWaitTimeout);
             }
         }
         /// <summary>
@@ -483,6 +490,7 @@ namespace EZProtocol
             // Set after sending so each page passes the repeat check in SetStatus and updates the
             // progress bar.
             SetStatus(EDownloadState.PROGRAMMING_DL_STATE);
+            StartPollTimer(PollWaitTimeout);
         }
         private void ReadFlashPage(UInt32 PageNumber)
         {
@@ -584,8 +592,8 @@ namespace EZProtocol
                     StartWait(EDownloadState.WAIT_TO_BOOT_DL_STATE, WaitBootTimeout);   // at boot, give it time to start
                     break;
                 case EDownloadState.PROGRAMMING_DL_STATE:
-                    // A reply for another page or with an error is ignored here; the poll timer
-                    // was already stopped above.
+                    // A reply for another page or with an error restarts the poll timer, whose
+                    // timeout resends the page.
                     if ((_parent._rxMsg.BTPageNumber == DownloadPageNumber) &&
                         (_parent._rxMsg.BTErrorCode == EZMsg.TErrorCode.UNDEFINED_ERROR))
                     {
@@ -604,6 +612,8 @@ namespace EZProtocol
                             WriteFlashCRC(BinCodeLen / PageSize);
                         }
                     }
+                    else
+                        StartPollTimer(PollWaitTimeout);
                     break;
                 case EDownloadState.VERIFYING_DL_STATE:
                     // The page read back must match the number, carry no error and be exactly
@@ -637,6 +647,8 @@ namespace EZProtocol
                             WriteFlashCRC(BinCodeLen / PageSize);
                         }
                     }
+                    else
+                        StartPollTimer(PollWaitTimeout);
                     break;
                 case EDownloadState.WRITE_CRC_DL_STATE:
                     // no response - wait for for CRC write
@@ -697,8 +709,6 @@ namespace EZProtocol
                         StartPollTimer(PollWaitTimeout);
                         break;
                     case EDownloadState.PROGRAMMING_DL_STATE:
-                        // Resending a page has no own timeout; it relies on the next reply or
-                        // state change.
                         WriteFlashPage(DownloadPageNumber);
                         break;
                     case EDownloadState.VERIFYING_DL_STATE:
@@ -769,7 +779,7 @@ namespace EZProtocol
             {
                 case EDownloadState.WAIT_WRITE_CRC_DL_STATE:
                     // Uses the last message received; if it does not confirm the CRC page without
-                    // error, the state stays WAIT_WRITE_CRC and nothing more is sent.
+                    // error, the download fails.
                     if ((_parent._rxMsg.BTPageNumber == (BinCodeLen / PageSize)) &&
                         (_parent._rxMsg.BTErrorCode == EZMsg.TErrorCode.UNDEFINED_ERROR))
                     {
@@ -778,6 +788,8 @@ namespace EZProtocol
                         _parent.DoBTGotoApp();
                         StartPollTimer(PollWaitTimeout);
                     }
+                    else
+                        SetStatus(EDownloadState.FAILED_DL_STATE);
                     break;
                 case EDownloadState.WAIT_TO_BOOT_DL_STATE:
                     _parent.LoggingOn = true;
@@ -800,14 +812,15 @@ namespace EZProtocol
                     break;
                 case EDownloadState.WAIT_TO_APP_DL_STATE:
                     _parent.LoggingOn = true;
-                    // Without a clean error code the state stays WAIT_TO_APP and no further
-                    // request is sent.
+                    // Without a clean error code the download fails.
                     if (_parent._rxMsg.BTErrorCode == EZMsg.TErrorCode.UNDEFINED_ERROR)
                     {
                         SetStatus(EDownloadState.COMPLETED_DL_STATE);
                         _parent.DoVersionPoll();
                         StartPollTimer(PollWaitTimeout);
                     }
+                    else
+                        SetStatus(EDownloadState.FAILED_DL_STATE);
                     break;
                 // After the diagnostic wait, a status poll is sent and its reply returns the form
                 // to IDLE.

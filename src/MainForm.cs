@@ -229,12 +229,11 @@ namespace EZProtocol
                             // Update the DAC level being used, not the requested level.
                             SetUDValue(RefDACUpDown, Convert.ToDecimal(_rxMsg.RefDACmV));
                         }
-                        // The row prints columns in the order floats, Ints, reads, pulses,
-                        // quality. This matches the order in which the values are built above, not
-                        // the order of the header labels.
-                        showStr += Timer2String(floats, 4);
-                        showStr += ("\t" + Timer2String(Ints, 5));
-                        showStr += ("\t" + Timer2String(reads, 6));
+                        // The row prints columns in the order of the header labels: Ints, reads,
+                        // floats, pulses, quality.
+                        showStr += Timer2String(Ints, 4);
+                        showStr += ("\t" + Timer2String(reads, 5));
+                        showStr += ("\t" + Timer2String(floats, 6));
                         showStr += ("\t" + Timer2String(pulses, 6));
                         showStr += ("\t" + Timer2String(quality, 4));
                         headerStr += ("Ints\tReads\tFloats\tPulses\tQlty");
@@ -658,16 +657,16 @@ namespace EZProtocol
                     }
                     if (_rxMsg.PulserInterrupts != uint.MaxValue)
                     {
-                        // This listing reads floats from the hundreds pair and pulses from the
-                        // ten-thousands pair. For example, 12345621 gives floats 56 and pulses 34.
-                        // The labels in the text below are matched to these variables as written.
+                        // This listing reads the counters as the CSV row does: pulses from the
+                        // hundreds pair and floats from the ten-thousands pair. For example,
+                        // 12345621 gives pulses 56 and floats 34.
                         uint Ints = _rxMsg.PulserInterrupts % 10;
                         uint reads = (_rxMsg.PulserInterrupts / 10) % 10;
-                        uint floats = (_rxMsg.PulserInterrupts / (10 * 10)) % 100;
-                        uint pulses = (_rxMsg.PulserInterrupts / (10 * 10 * 100)) % 100;
+                        uint floats = (_rxMsg.PulserInterrupts / (10 * 10 * 100)) % 100;
+                        uint pulses = (_rxMsg.PulserInterrupts / (10 * 10)) % 100;
                         uint quality = (_rxMsg.PulserInterrupts / (10 * 10 * 100 * 100)) % 1000;
-                        AppendTextBox("Pulser ints \t= " + pulses.ToString() + ",  Readings " + Ints.ToString()
-                            + ",  Floats " + reads.ToString() + ",  Pulses " + floats.ToString()
+                        AppendTextBox("Pulser ints \t= " + Ints.ToString() + ",  Readings " + reads.ToString()
+                            + ",  Floats " + floats.ToString() + ",  Pulses " + pulses.ToString()
                             + ",  Quality " + quality.ToString() + "\n");
                     }
                     if (_rxMsg.BTCrc != uint.MaxValue)

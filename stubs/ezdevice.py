@@ -8,6 +8,7 @@ in the request's order, every field the request names with the device's current 
 that carries data is stored first. It also plays the boot loader for the firmware upgrade.
 
 usage: ezdevice.py PATH [--type 1|2] [--serial DIGITS] [--window LO HI] [--floats 2|1]
+                      [--lose NAME] [--refuse NAME]
 """
 import argparse, os, select, signal, sys, time, tty
 
@@ -32,7 +33,7 @@ HEX = {M["F_UUID"], M["B_READ_PAGE"], M["B_WRITE_PAGE"], M["B_VERIFY_PAGE"]}
 COMMANDS = {M["F_GOTO_BOOT"], M["B_RESET"], M["B_WRITE_PAGE"]}
 # EDeviceStatus values
 IN_BOOT_OK, PROBE_OK, SENSOR_OK, GOING_TO_BOOT, GOING_TO_APP = 0, 2, 6, 11, 12
-BAD_CRC_ERROR = 15
+BAD_WRITE_ERROR, BAD_CRC_ERROR = 12, 15
 
 
 def b2w(b):
@@ -121,6 +122,7 @@ class Device:
         self.type = args.type
         self.window = args.window
         self.floats = args.floats
+        self.lose, self.refuse = args.lose, args.refuse
         self.in_boot = False
         self.flash = {}
         self.page = 0
@@ -139,7 +141,7 @@ class Device:
                        "F_WATER_LEVEL_OFFSET": 0, "F_DAC_REF": 800, "F_VREF_SLOPE": 2, "F_PULSE_WIDTH_US": 2,
                        "F_PWM_PERIOD_CYC": 80, "F_PWM_DUTY_CYC": 15, "F_PWM_CHARGE_MS": 8, "F_READ_RATE": 1,
                        "F_FILTER_DEPTH": 4, "F_BOOT_REASON": 1, "F_HAS_WATER_FLOAT": 1, "F_ERROR_CODE": 0,
-                       "B_VERSION": 0x010000, "B_STATUS": 0}
+                       "F_TANK_DIAMETER": 20000, "B_VERSION": 0x010000, "B_STATUS": 0}
 
     def serial_digits(self):
         return int("".join(c for c in self.values["F_SERIAL_NUMBER"] if c.isdigit()) or "0")
@@ -150,7 +152,7 @@ class Device:
         if self.window[0] <= self.values["F_DAC_REF"] <= self.window[1]:
             ints = reads = self.floats
             floats = 8 if self.floats == 2 else 4
-        return 5 * 1000000 + floats * 10000 + 8 * 100 + reads * 10 + ints
+        return 5 * 1000000 + floats * 10000 + 6 * 100 + reads * 10 + ints
 
     def current(self, name, status):
         if name == "F_STATUS":
@@ -159,8 +161,6 @@ class Device:
             return 0 if self.in_boot else self.type
         if name in ("F_DAC_REF", "F_VREF_SLOPE"):
             return self.values[name] * 10000 + self.values[name]
-        if name == "F_TANK_DIAMETER":
-            return self.values["F_PROBE_LENGTH"]
         if name == "F_PULSER_INTS":
             return self.pulser_ints()
         if name == "B_PAGE_NUMBER":
@@ -227,7 +227,18 @@ class Device:
             data, i = read_data(frame, i + 1, marker in HEX)
             fields.append((marker, data))
         print("request:", describe([(m, value_of(m, d) if d else None) for m, d in fields]), flush=True)
-        out = self.answer(fields)
+        asked = [NAMES.get(m) for m, _ in fields]
+        for name in self.lose:
+            if name in asked:   # the first frame naming it is lost on the line
+                self.lose.remove(name)
+                return None
+        for name in self.refuse:
+            if name in asked:   # the first frame naming it is refused, not carried out
+                self.refuse.remove(name)
+                out = [(M["B_ERROR_CODE"], BAD_WRITE_ERROR)]
+                break
+        else:
+            out = self.answer(fields)
         print("answer: ", describe(out), flush=True)
         return self.frame(out)
 
@@ -244,6 +255,10 @@ def main():
     parser.add_argument("--window", type=int, nargs=2, default=(0, 9999), metavar=("LO", "HI"),
                         help="DAC window (mV) in which the pulser reads good")
     parser.add_argument("--floats", type=int, choices=(1, 2), default=2, help="floats read inside the window")
+    parser.add_argument("--lose", action="append", default=[], metavar="NAME",
+                        help="the first request naming this field gets no answer (may repeat)")
+    parser.add_argument("--refuse", action="append", default=[], metavar="NAME",
+                        help="the first request naming this field is answered with an error (may repeat)")
     args = parser.parse_args()
     device = Device(args)
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Xunit;
 
@@ -43,11 +44,13 @@ namespace EZProtocol.Tests
             return Bench.WaitFor(() => text().Contains(outcome));
         }
 
-        [Fact]
-        public void DownloadUpgradesTheDeviceThroughItsBootLoader()
+        [Theory]
+        [InlineData("", 0)]
+        [InlineData("--lose B_VERSION --lose B_WRITE_PAGE --refuse B_WRITE_PAGE", 3)]
+        public void DownloadUpgradesTheDeviceThroughItsBootLoader(string faults, int timeouts)
         {
             string hex = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "probe.hex");
-            using (Bench bench = new Bench())
+            using (Bench bench = new Bench(faults))
             {
                 string log = Upgrade(bench, (firmware, text) =>
                 {
@@ -64,27 +67,81 @@ namespace EZProtocol.Tests
                 Assert.Contains("Download state -> Switching to app...", log);
                 Assert.EndsWith("Download state -> Download completed\nDownload state -> Idle\n", log);
                 Assert.DoesNotContain("FAILED", log);
+                Assert.Equal(timeouts, Regex.Matches(log, "Poll timed out!! try 1\n").Count);
                 Assert.Contains("CRC matched", bench.DeviceOutput);
                 Bench.Assert(() => bench.Log.Contains("DeviceStatus \t= PROBE_OK"), "no status after the upgrade");
             }
         }
 
-        [Fact]
-        public void BadRecordChecksumFailsTheLoadAndGetStatusAnswers()
+        [Theory]
+        [InlineData("B_CRC")]
+        [InlineData("B_RESET")]
+        public void AnErrorToTheCRCOrTheSwitchToAppFailsTheDownload(string refused)
         {
+            string hex = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "probe.hex");
+            using (Bench bench = new Bench("--refuse " + refused))
+            {
+                string log = Upgrade(bench, (firmware, text) =>
+                {
+                    if (!Load(firmware, text, hex, "HEX file good, ready to go!!")) return;
+                    Get<Button>(firmware, "DownLoadDB").PerformClick();
+                    Bench.WaitFor(() => text().Contains("FAILED"), 20000);
+                });
+                Assert.Contains("Page write:\t # 258", log);
+                Assert.EndsWith("Download state -> Download FAILED!!\n", log);
+                Assert.DoesNotContain("Download completed", log);
+            }
+        }
+
+        [Fact]
+        public void PagesOfAPageSizeThatDoesNotDivideTheCodeAreWrittenUpToTheCRC()
+        {
+            // 16 bytes of code at 0x4000; 256-byte pages 64..65, so page 65 is wholly erased.
             string hex = Path.GetTempFileName();
             string[] lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "probe.hex"));
-            lines[1] = lines[1].Substring(0, lines[1].Length - 2) + "00";
-            File.WriteAllLines(hex, lines);
+            File.WriteAllLines(hex, new[] { lines[0], lines[8], ":10FD0000785634120100000040000000410000005D",
+                ":0CFD10000001000004020100214365878F", lines[11] });
             using (Bench bench = new Bench())
             {
                 string log = Upgrade(bench, (firmware, text) =>
                 {
-                    if (!Load(firmware, text, hex, "HEX file load failed!!")) return;
+                    if (!Load(firmware, text, hex, "HEX file good, ready to go!!")) return;
+                    Get<Button>(firmware, "DownLoadDB").PerformClick();
+                    Bench.WaitFor(() => text().Contains("Download state -> Updating the CRC...."), 10000);
+                    ProgressBar progress = Get<ProgressBar>(firmware, "DownloadPB");
+                    Assert.Equal(progress.Maximum, progress.Value);
+                });
+                Assert.Contains("Page write:\t # 65", log);
+                Assert.Contains("Download state -> Updating the CRC....", log);
+            }
+            File.Delete(hex);
+        }
+
+        [Fact]
+        public void BadRecordsFailTheLoadAndGetStatusAnswers()
+        {
+            string hex = Path.GetTempFileName();
+            string[] lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "probe.hex"));
+            // A bad record checksum, a blank line and a record cut short.
+            string[] bad = { lines[1].Substring(0, lines[1].Length - 2) + "00", "", lines[1].Substring(0, 20) };
+            using (Bench bench = new Bench())
+            {
+                string log = Upgrade(bench, (firmware, text) =>
+                {
+                    for (int i = 0; i < bad.Length; i++)
+                    {
+                        string[] changed = (string[])lines.Clone();
+                        changed[1] = bad[i];
+                        File.WriteAllLines(hex, changed);
+                        Bench.AnswerFileDialog(hex);
+                        Get<Button>(firmware, "LoadFileBN").PerformClick();
+                        if (!Bench.WaitFor(() => Regex.Matches(text(), "HEX file load failed!!").Count == i + 1)) return;
+                    }
                     Get<Button>(firmware, "GetStatusBN").PerformClick();
                     Bench.WaitFor(() => text().EndsWith("Download state -> Get status\nDownload state -> Idle\n"));
                 });
-                Assert.Contains("HEX file load failed!!", log);
+                Assert.Equal(bad.Length, Regex.Matches(log, "HEX file load failed!!").Count);
+                Assert.DoesNotContain("ready to go", log);
                 Assert.EndsWith("Download state -> Get status\nDownload state -> Idle\n", log);
                 Bench.Assert(() => bench.Log.Contains("DeviceStatus \t= PROBE_OK"), "Get Status shows no status");
             }

@@ -118,6 +118,7 @@ namespace EZProtocol.Tests
             {
                 bench.ClickAndWait("DACRefPollBN", "Pulser ints \t=");
                 Assert.Equal(800, bench.Get<NumericUpDown>("RefDACUpDown").Value);
+                Assert.Contains("Pulser ints \t= 2,  Readings 2,  Floats 8,  Pulses 6,  Quality 5\n", bench.Log);
                 Assert.True(bench.Get<Button>("SetDACRefBN").Enabled);
                 decimal[] values = { 725, 3, 100, 20, 10, 4 };
                 string[] boxes = { "RefDACUpDown", "DACSlopeUpDn", "PeriodUpDown", "DutyUpDown", "ChargeMSUpDown", "WidthUsUpDown" };
@@ -163,6 +164,7 @@ namespace EZProtocol.Tests
                 Assert.Equal(0.3, double.Parse(bench.Text("ProbeBottomMarkTB2")));
                 bench.SetText("SerialNumberTB", "5678");
                 bench.ClickAndWait("InitDeviceBN", "SerialNumber \t= EP0056/78");
+                Bench.Assert(() => bench.DeviceOutput.Contains("F_READ_RATE=0"), "no read rate sent");
                 Assert.True(bench.Get<Button>("SetTopMarkBN2").Enabled);
                 bench.ClickAndWait("GetVersionProbeWithAddrPollBN", "Address      \t= 5678");
                 Assert.Contains("SerialNumber \t= EP0056/78", bench.Log);
@@ -300,6 +302,7 @@ namespace EZProtocol.Tests
                 Bench.WaitFor(() => false, 300);
                 string log = bench.Log;
                 Assert.StartsWith("Ints\tReads\tFloats\tPulses\tQlty\t  Temp\tProd level", log.Substring(log.IndexOf("Ints\t")));
+                Assert.Matches("\n *2\t +2\t +8\t +6\t +5\t", log);
                 Assert.Single(Regex.Matches(log, "Prod level"));
                 Bench.WaitFor(() => false, 1500);
                 Assert.Equal(log, bench.Log);
