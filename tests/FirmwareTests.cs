@@ -37,11 +37,23 @@ namespace EZProtocol.Tests
             return log;
         }
 
+        static readonly string ProbeHex = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "probe.hex");
+
+        /// <summary>Loads the file through Load file and waits until the log shows the outcome once more.</summary>
         static bool Load(Firmware firmware, Func<string> text, string path, string outcome)
         {
+            int shown = Regex.Matches(text(), Regex.Escape(outcome)).Count;
             Bench.AnswerFileDialog(path);
             Get<Button>(firmware, "LoadFileBN").PerformClick();
-            return Bench.WaitFor(() => text().Contains(outcome));
+            return Bench.WaitFor(() => Regex.Matches(text(), Regex.Escape(outcome)).Count > shown);
+        }
+
+        /// <summary>Loads a good file and clicks Download; false when the file did not load.</summary>
+        static bool StartDownload(Firmware firmware, Func<string> text, string path)
+        {
+            if (!Load(firmware, text, path, "HEX file good, ready to go!!")) return false;
+            Get<Button>(firmware, "DownLoadDB").PerformClick();
+            return true;
         }
 
         [Theory]
@@ -49,13 +61,11 @@ namespace EZProtocol.Tests
         [InlineData("--lose B_VERSION --lose B_WRITE_PAGE --refuse B_WRITE_PAGE", 3)]
         public void DownloadUpgradesTheDeviceThroughItsBootLoader(string faults, int timeouts)
         {
-            string hex = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "probe.hex");
             using (Bench bench = new Bench(faults))
             {
                 string log = Upgrade(bench, (firmware, text) =>
                 {
-                    if (!Load(firmware, text, hex, "HEX file good, ready to go!!")) return;
-                    Get<Button>(firmware, "DownLoadDB").PerformClick();
+                    if (!StartDownload(firmware, text, ProbeHex)) return;
                     Bench.WaitFor(() => text().Contains("Download state -> Download completed"), 20000);
                     Bench.WaitFor(() => text().EndsWith("Download state -> Idle\n"), 5000);
                 });
@@ -78,13 +88,11 @@ namespace EZProtocol.Tests
         [InlineData("B_RESET")]
         public void AnErrorToTheCRCOrTheSwitchToAppFailsTheDownload(string refused)
         {
-            string hex = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "probe.hex");
             using (Bench bench = new Bench("--refuse " + refused))
             {
                 string log = Upgrade(bench, (firmware, text) =>
                 {
-                    if (!Load(firmware, text, hex, "HEX file good, ready to go!!")) return;
-                    Get<Button>(firmware, "DownLoadDB").PerformClick();
+                    if (!StartDownload(firmware, text, ProbeHex)) return;
                     Bench.WaitFor(() => text().Contains("FAILED"), 20000);
                 });
                 Assert.Contains("Page write:\t # 258", log);
@@ -98,15 +106,14 @@ namespace EZProtocol.Tests
         {
             // 16 bytes of code at 0x4000; 256-byte pages 64..65, so page 65 is wholly erased.
             string hex = Path.GetTempFileName();
-            string[] lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "probe.hex"));
+            string[] lines = File.ReadAllLines(ProbeHex);
             File.WriteAllLines(hex, new[] { lines[0], lines[8], ":10FD0000785634120100000040000000410000005D",
                 ":0CFD10000001000004020100214365878F", lines[11] });
             using (Bench bench = new Bench())
             {
                 string log = Upgrade(bench, (firmware, text) =>
                 {
-                    if (!Load(firmware, text, hex, "HEX file good, ready to go!!")) return;
-                    Get<Button>(firmware, "DownLoadDB").PerformClick();
+                    if (!StartDownload(firmware, text, hex)) return;
                     Bench.WaitFor(() => text().Contains("Download state -> Updating the CRC...."), 10000);
                     ProgressBar progress = Get<ProgressBar>(firmware, "DownloadPB");
                     Assert.Equal(progress.Maximum, progress.Value);
@@ -121,21 +128,19 @@ namespace EZProtocol.Tests
         public void BadRecordsFailTheLoadAndGetStatusAnswers()
         {
             string hex = Path.GetTempFileName();
-            string[] lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "probe.hex"));
+            string[] lines = File.ReadAllLines(ProbeHex);
             // A bad record checksum, a blank line and a record cut short.
             string[] bad = { lines[1].Substring(0, lines[1].Length - 2) + "00", "", lines[1].Substring(0, 20) };
             using (Bench bench = new Bench())
             {
                 string log = Upgrade(bench, (firmware, text) =>
                 {
-                    for (int i = 0; i < bad.Length; i++)
+                    foreach (string line in bad)
                     {
                         string[] changed = (string[])lines.Clone();
-                        changed[1] = bad[i];
+                        changed[1] = line;
                         File.WriteAllLines(hex, changed);
-                        Bench.AnswerFileDialog(hex);
-                        Get<Button>(firmware, "LoadFileBN").PerformClick();
-                        if (!Bench.WaitFor(() => Regex.Matches(text(), "HEX file load failed!!").Count == i + 1)) return;
+                        if (!Load(firmware, text, hex, "HEX file load failed!!")) return;
                     }
                     Get<Button>(firmware, "GetStatusBN").PerformClick();
                     Bench.WaitFor(() => text().EndsWith("Download state -> Get status\nDownload state -> Idle\n"));
