@@ -1,8 +1,4 @@
-using System.IO.Ports;
-using Microsoft.Win32;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using System.Windows.Forms.VisualStyles;
 
 namespace EZProtocol
 {
