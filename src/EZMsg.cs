@@ -1573,7 +1573,7 @@ namespace EZProtocol
             // The UUID is emptied, so the fill loop below does nothing.
             Array.Resize(ref UUID, 0);
             for (int i = 0; i < UUID.Length; i++)
-                UUID[i] = (byte)0xFF;
+                UUID[i] = 0xFF;
             Addr = 0xFFFFFFFF;
             ProtocolVersion = 0xFFFFFFFF;
             DeviceType = 0xFFFFFFFF;
@@ -1839,7 +1839,7 @@ namespace EZProtocol
             // written instead. The caller still gets a positive count.
             if (BCDValue == 0)
             {
-                if (!AppendDataByte((byte)0))
+                if (!AppendDataByte(0))
                     return -2;
                 return 1;
             }
@@ -1937,7 +1937,7 @@ namespace EZProtocol
             // CheckMsg rejects the message.
             if (_len <= 1 || GetByte(0) != (byte)TProtocolMarker.M_STX)
             {
-                return (UInt32)0xFFFFFFFF;
+                return 0xFFFFFFFF;
             }
             _pos = 1;
             while (_pos < _len && GetByte(_pos) != (byte)TProtocolMarker.M_CRC && GetByte(_pos) != (byte)TProtocolMarker.M_ETX)

@@ -137,7 +137,6 @@ namespace EZProtocol
             {
                 return;
             }
-            if (this == null) return;
             if (this.IsDisposed) return;
             if (this.InvokeRequired)
             {
@@ -274,7 +273,6 @@ namespace EZProtocol
             LastAddr = 0;
             using (System.IO.StreamReader sr = System.IO.File.OpenText(FileName))
             {
-                if (sr == null) return false;
                 string line = string.Empty;
                 while ((line = sr.ReadLine()) != null)
                 {
@@ -304,7 +302,7 @@ namespace EZProtocol
                             {
                                 for (UInt16 i = 0; i < len; i++)
                                 {
-                                    UInt32 nAddr = (UInt32)(Segment + addr + i); // compute flash address for this byte
+                                    UInt32 nAddr = Segment + addr + i; // compute flash address for this byte
                                     // Only bytes in [IMAGE_START, MAX_IMAGE_SIZE), i.e.
                                     // 16384..131071, are stored; others are dropped but still
                                     // count toward BinCodeStart below.
@@ -420,7 +418,6 @@ namespace EZProtocol
 
         public void AppendTextBox(string value)
         {
-            if (this == null) return;
             if (this.IsDisposed) return;
             if (LoadLogTB.InvokeRequired)
             {
@@ -456,7 +453,6 @@ namespace EZProtocol
         /// </summary>
         private void StartPollTimer(int Delay)
         {
-            if (this == null) return;
             if (this.IsDisposed) return;
             if (this.InvokeRequired)
             {
@@ -485,7 +481,7 @@ namespace EZProtocol
             // bytes starts at 20480.
             byte[] dPage = new byte[PageSize];
             for (int i = 0; i < PageSize; i++)
-                dPage[i] = BinImage[(PageNumber) * PageSize + i];
+                dPage[i] = BinImage[PageNumber * PageSize + i];
             _parent.DoBTWritePage(PageNumber, ref dPage);
             // Set after sending so each page passes the repeat check in SetStatus and updates the
             // progress bar.
@@ -527,7 +523,6 @@ namespace EZProtocol
         }
         private void StartWait(EDownloadState NewState, int ms)
         {
-            if (this == null) return;
             if (this.IsDisposed) return;
             if (this.InvokeRequired)
             {

@@ -345,7 +345,7 @@ namespace EZProtocol
                     // Text fields such as OEMName, SerialNumber and UUID are treated as absent
                     // when their length is zero, not when they equal uint.MaxValue.
                     if (_rxMsg.OEMName.Length > 0)
-                    { AppendTextBox("OEMName \t= " + _rxMsg.OEMName.ToString() + "\n"); }
+                    { AppendTextBox("OEMName \t= " + _rxMsg.OEMName + "\n"); }
                     if (_rxMsg.ProtocolVersion != uint.MaxValue)
                     {
                         AppendTextBox("Protocol Ver \t= " + EZMsg.UInt32ToVersion(_rxMsg.ProtocolVersion) + "\n");
@@ -395,8 +395,8 @@ namespace EZProtocol
                                 break;
                         }   // End of 0.0.7 Device type decoder.
                         // The combo boxes get the raw device-type number as an index.
-                        SetCBValue(DeviceTypesCB, (int)((uint)_rxMsg.DeviceType));
-                        SetCBValue(DeviceTypeCB, (int)((uint)_rxMsg.DeviceType));
+                        SetCBValue(DeviceTypesCB, (int)_rxMsg.DeviceType);
+                        SetCBValue(DeviceTypeCB, (int)_rxMsg.DeviceType);
                     }  // End of handle 0.0.7 message DeviceType values.
                     if (_rxMsg.ProductLevel != uint.MaxValue)
                     {
@@ -523,7 +523,7 @@ namespace EZProtocol
                     {
                         AppendTextBox("UnitsType \t= " + _rxMsg.UnitsType.ToString() + "\n");
                         // If UnitsType is updated, update UI.
-                        SetCBValue(UnitsCB, (int)(uint)_rxMsg.UnitsType);
+                        SetCBValue(UnitsCB, (int)_rxMsg.UnitsType);
                     }
                     if (_rxMsg.TankCapacity != uint.MaxValue)
                     {
@@ -537,7 +537,7 @@ namespace EZProtocol
                     if (_rxMsg.TankType != uint.MaxValue)
                     {
                         AppendTextBox("TankType \t= " + _rxMsg.TankType.ToString() + "\n");
-                        SetCBValue(TankTypeCB, (int)((uint)_rxMsg.TankType));
+                        SetCBValue(TankTypeCB, (int)_rxMsg.TankType);
                     }
                     if (_rxMsg.ProductionState != uint.MaxValue)
                     {
