@@ -1671,7 +1671,7 @@ namespace EZProtocol
             // 0xA0 back.
             if (b >= 0xa0)
             {
-                if (!AppendByte(0xA0))
+                if (!AppendMarker(TProtocolMarker.M_PACK))
                     return false;
                 return AppendByte((byte)(b - 0xA0));
             }
@@ -1714,7 +1714,7 @@ namespace EZProtocol
             if ((_pos >= _len) || (GetByte(_pos) > 0xA0))
                 return 0xFF;
 
-            if (GetByte(_pos) == 0xA0)
+            if (GetByte(_pos) == (byte)TProtocolMarker.M_PACK)
             {
                 _pos++;
                 // An escape byte at the very end of the buffer has no partner byte, so 0xFF is
@@ -1905,7 +1905,7 @@ namespace EZProtocol
                     run++;
                 if (run >= 4)
                 {
-                    if (!AppendByte(0xFD))
+                    if (!AppendMarker(TProtocolMarker.M_MULT))
                         return -3;
                     if (!AppendDataByte(run))
                         return -4;
@@ -1931,7 +1931,7 @@ namespace EZProtocol
             // covers the decoded bytes after STX, up to the first CRC or ETX marker. STX and the
             // address are excluded from the start check but the address digits are included in the
             // sum.
-            UInt16 CRCResult = 0xFFFF;
+            UInt16 CRCResult = CRC_INICIAL;
 
             // Without an STX in word 0 the result is 0xFFFFFFFF. No 16-bit CRC can equal that, so
             // CheckMsg rejects the message.
@@ -2036,7 +2036,7 @@ namespace EZProtocol
             {
                 // 0xFD starts a run: a count byte followed by the value to repeat. Runs are cut
                 // short at 256 bytes.
-                if (GetByte(_pos) == 0xFD)
+                if (GetByte(_pos) == (byte)TProtocolMarker.M_MULT)
                 {
                     _pos++;
                     if (!IsDataByte())
