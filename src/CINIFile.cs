@@ -66,7 +66,6 @@ namespace EZProtocol
             int retVal = 0;
 
             _key = Key;
-            string Dummy = "";
 
             // use this function to make a larger string buffer
             s = new string(' ', 1024);
@@ -75,7 +74,7 @@ namespace EZProtocol
             // section is also null), each ending in "\0". The return value counts the characters
             // copied, without the final terminator. Output beyond the 1024-character buffer is cut
             // off.
-            retVal = GetPrivateProfileStringW(_section, _key, Dummy, s, s.Length, _fileName);
+            retVal = GetPrivateProfileStringW(_section, _key, "", s, s.Length, _fileName);
 
             //need to change 0s inside key strings into commas
             for (int i = 0; i < retVal; i++)
